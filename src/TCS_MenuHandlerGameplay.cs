@@ -254,6 +254,8 @@ public class TCS_MenuHandlerGameplay : MonoBehaviour {
 
 	public void MainMenu () {	// player uygulamadan ana menuye geri donuyor.
 
+		// The options menu and game over pause audio; the loading scene and main menu don't clear it.
+		AudioListener.pause = false;
 		// LoadScene finishes at the end of the frame, so the banner call below still runs.
 		SceneManager.LoadScene (0);
 

@@ -312,6 +312,8 @@ public class GameTests
         Press("OptionsMenu");
         Assert.False(Shown("optionsMenu") || AudioListener.pause);
         Assert.Equal(TCS_Properties.Instance.timeScale, Time.timeScale);
+        Press("OptionsMenu", "MainMenu");
+        Assert.False(AudioListener.pause);
     }
 
     [Fact]

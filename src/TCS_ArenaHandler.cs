@@ -191,21 +191,21 @@ public class TCS_ArenaHandler : MonoBehaviour
     /// <summary>
     /// Starts at 0, so the first changeCam call switches to cam2.
     /// </summary>
-    private int i;
+    private int activeCam;
 
     public void changeCam()
     {
-        if (i == 0)
+        if (activeCam == 0)
         {
             cam2.SetActive(true);
             cam1.SetActive(false);
-            i = 1;
+            activeCam = 1;
         }
-        else if (i == 1)
+        else if (activeCam == 1)
         {
             cam1.SetActive(true);
             cam2.SetActive(false);
-            i = 0;
+            activeCam = 0;
         }
     }
 }
